@@ -158,7 +158,8 @@ public static class Scene
     // The score text, the status text when shown, and the hero's position.
     static string Show()
     {
-        string status = Main.StatusText.activeSelf ? " | " + Main.StatusText.GetComponent<Text>().text.Replace("\r\n", " / ") : "";
-        return Main.ScoreText.GetComponent<Text>().text + status + " | hero " + (Vector2)Main.Hero.transform.position;
+        Main main = Main;
+        string status = main.StatusText.activeSelf ? " | " + main.StatusText.GetComponent<Text>().text.Replace("\r\n", " / ") : "";
+        return main.ScoreText.GetComponent<Text>().text + status + " | hero " + (Vector2)main.Hero.transform.position;
     }
 }

@@ -47,8 +47,7 @@ public class GameTests
         GameObject[] modules = Modules();
         Assert.All(modules, m => Assert.Equal("basic(Clone)", m.name));
         Assert.Equal(modules[1].transform.position.y - 60, modules[0].transform.position.y, 3);
-        float backgroundY = Scene.Main.terrain[0].transform.position.y;
-        Assert.InRange(backgroundY, -25, 20);
+        Assert.InRange(Scene.Main.terrain[0].transform.position.y, -25, 20);
     }
 
     [Fact]
