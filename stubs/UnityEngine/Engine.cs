@@ -37,12 +37,13 @@ namespace UnityEngine
             var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
-                    if (colliders[i].Overlaps(colliders[j]) && touching.Add((colliders[i], colliders[j]))
-                        && !contacts.Contains((colliders[i], colliders[j])))
-                    {
-                        Trigger(colliders[i], colliders[j]);
-                        Trigger(colliders[j], colliders[i]);
-                    }
+                {
+                    if (!colliders[i].Overlaps(colliders[j])) continue;
+                    touching.Add((colliders[i], colliders[j]));
+                    if (contacts.Contains((colliders[i], colliders[j]))) continue;
+                    Trigger(colliders[i], colliders[j]);
+                    Trigger(colliders[j], colliders[i]);
+                }
             contacts = touching;
 
             foreach (MonoBehaviour behaviour in Behaviours())
