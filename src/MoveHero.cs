@@ -12,7 +12,7 @@ public class MoveHero : MonoBehaviour
     private bool isJump = false;
     private float jumpTime;
     private bool jumpAnimationIsOne = false;
-    private float jumAnimationTime;
+    private float jumpAnimationTime;
 
     //----------------------------------
     private float yPos = 3;
@@ -95,7 +95,7 @@ public class MoveHero : MonoBehaviour
                     // The jump lasts 0.5 s and is split into two 0.25 s halves: the sprite grows,
                     // then shrinks back.
                     jumpTime = 0.5f;
-                    jumAnimationTime = 0.25f;
+                    jumpAnimationTime = 0.25f;
                     jumpAnimationIsOne = true;
                 }
             }
@@ -103,14 +103,14 @@ public class MoveHero : MonoBehaviour
             if (isJump)
             {
                 jumpTime -= Time.deltaTime;
-                jumAnimationTime -= Time.deltaTime;
+                jumpAnimationTime -= Time.deltaTime;
 
                 // Horizontal velocity is zeroed for the whole jump. On landing it resumes in the
                 // direction given by flipX.
                 rb.velocity = Vector2.zero;
 
-                if (jumAnimationTime < 0 && jumpAnimationIsOne) {
-                    jumAnimationTime = 0.25f;
+                if (jumpAnimationTime < 0 && jumpAnimationIsOne) {
+                    jumpAnimationTime = 0.25f;
                     jumpAnimationIsOne = false;
                 }
 
@@ -118,11 +118,11 @@ public class MoveHero : MonoBehaviour
                 {
                     // The factor is 1 - t*4, so as t runs from 0.25 to 0 the scale moves from its
                     // start value to its end value.
-                    transform.localScale = Vector2.Lerp(new Vector2(1.5f, 2), new Vector2(3, 4), 1f - jumAnimationTime * 4f);
+                    transform.localScale = Vector2.Lerp(new Vector2(1.5f, 2), new Vector2(3, 4), 1f - jumpAnimationTime * 4f);
                 }
                 else
                 {
-                    transform.localScale = Vector2.Lerp(new Vector2(3, 4), new Vector2(1.5f, 2), 1f - jumAnimationTime * 4f);
+                    transform.localScale = Vector2.Lerp(new Vector2(3, 4), new Vector2(1.5f, 2), 1f - jumpAnimationTime * 4f);
                 }
 
                 if (jumpTime < 0) 
