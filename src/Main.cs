@@ -109,7 +109,7 @@ public class Main : MonoBehaviour
         if (lavaTime > 0) lavaTime -= Time.deltaTime / 4;
 
         // set score
-        ScoreText.GetComponent<Text>().text = "" + (int)(hero.Distance);
+        ScoreText.GetComponent<Text>().text = "" + (int)hero.Distance;
 
         // move terrain 
         for (int x = 0; x < terrainModules.Length; x++) 
@@ -183,7 +183,7 @@ public class Main : MonoBehaviour
         PlayerPrefs.SetInt("BestScore", BestScore);
         PlayerPrefs.SetInt("TotalScore", TotalScore);
         PlayerPrefs.SetInt("Lives", Lives);
-        StatusText.GetComponent<UnityEngine.UI.Text>().text = "Game Over\r\nScore : " + (int)hero.Distance + "\r\nBest Score : " + BestScore;
+        StatusText.GetComponent<Text>().text = "Game Over\r\nScore : " + (int)hero.Distance + "\r\nBest Score : " + BestScore;
         PlayerPrefs.Save();
 
         gameState = GameState.GameOver;
